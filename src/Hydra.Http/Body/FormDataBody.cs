@@ -1,0 +1,44 @@
+using Hydra.Http.Interfaces;
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+
+namespace Hydra.Http.Body;
+
+public class FormDataBody : IBody
+{
+    public object? Data { get; set; }
+
+    public Task<MediaTypeHeaderValue> GetContentType()
+    {
+        return Task.FromResult(new MediaTypeHeaderValue("multipart/form-data"));
+    }
+
+    public Task<HttpContent> GetContent()
+    {
+        MultipartFormDataContent multipartFormDataContent = new();
+
+        foreach (var property in Data!.GetType().GetProperties())
+        {
+
+            if (!property.PropertyType.IsPrimitive && property.PropertyType != typeof(string) && property.PropertyType != typeof(IFormFileContent))
+            {
+                throw new NotSupportedException("Type " + property.PropertyType.Name  + " non supporté.");
+            }
+
+            if (property.PropertyType == typeof(IFormFileContent))
+            {
+                var formFile = property.GetValue(Data) as IFormFileContent;
+                multipartFormDataContent.Add(new StreamContent(formFile?.Stream ?? new MemoryStream()), property.Name, formFile!.FileName);
+                continue;
+            }
+
+            multipartFormDataContent.Add(new StringContent(property.GetValue(Data)?.ToString() ?? ""), property.Name);
+
+        }
+
+        return Task.FromResult((HttpContent)multipartFormDataContent);
+    }
+}

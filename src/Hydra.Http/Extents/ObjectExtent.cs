@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using System.Web;
+
+namespace Hydra.Http.Extents;
+
+static class ObjectExtent
+{
+    public static string GetStringValue(this object? obj, IFormatProvider? formatProvider = null)
+    {
+        if (obj == null)
+        {
+            return "";
+        }
+
+        formatProvider ??= CultureInfo.InvariantCulture;
+
+        MethodInfo? method = obj.GetType().GetMethod("ToString", [typeof(IFormatProvider)]);
+
+        if (method != null)
+        {
+            return (string?)method.Invoke(obj, [formatProvider]) ?? "";
+        }
+
+        return obj.ToString() ?? "";
+    }
+    
+    public static string UrlEncodeObject(this object obj, IFormatProvider? formatProvider = null)
+    {
+        Type type = obj.GetType();
+        StringBuilder builder = new();
+
+        foreach (PropertyInfo p in type.GetProperties())
+        {
+            if (builder.Length != 0)
+                builder.Append('&');
+
+            builder.Append(p.Name.ToLower() + "=" + HttpUtility.UrlEncode(p.GetValue(obj).GetStringValue(formatProvider)));
+        }
+        return builder.ToString();
+    }
+
+    public static Dictionary<string, object?> SerializeObjectToDictionary(object obj)
+    {
+        Dictionary<string, object?> dictionary = new();
+        var properties = obj.GetType().GetProperties();
+
+        foreach (var property in properties)
+        {
+            dictionary[property.Name] = property.GetValue(obj);
+        }
+
+        return dictionary;
+    }
+}

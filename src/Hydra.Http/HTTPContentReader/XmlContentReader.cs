@@ -1,0 +1,23 @@
+using Hydra.Http.HTTPContentReader;
+using System.IO;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
+
+namespace Hydra.Http.HTTPContentReader;
+
+public class XmlContentReader<T> : IHttpContentReader<T> where T : class
+{
+    public async Task<T?> ReadAsync(HttpContent content, CancellationToken cancellationToken = default)
+    {
+        string stringContent = await content.ReadAsStringAsync(cancellationToken);
+        using (var reader = new StringReader(stringContent))
+        {
+            return _serializer.Deserialize(reader) as T;
+        }
+    }
+
+    private XmlSerializer _serializer = new XmlSerializer(typeof(T));
+
+}

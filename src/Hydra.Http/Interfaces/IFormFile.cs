@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace Hydra.Http.Interfaces;
+
+public interface IFormFileContent
+{
+    public Stream? Stream { get; set; }
+    public string FileName { get; set; }
+}
