@@ -10,15 +10,16 @@ namespace Hydra.Http.Body;
 public class FormDataBody : IBody
 {
     public object? Data { get; set; }
+    private readonly string _boundary = Guid.NewGuid().ToString();
 
     public Task<MediaTypeHeaderValue> GetContentType()
     {
-        return Task.FromResult(new MediaTypeHeaderValue("multipart/form-data"));
+        return Task.FromResult(new MediaTypeHeaderValue("multipart/form-data") { Parameters = { new NameValueHeaderValue("boundary", _boundary) } });
     }
 
     public Task<HttpContent> GetContent()
     {
-        MultipartFormDataContent multipartFormDataContent = new();
+        MultipartFormDataContent multipartFormDataContent = new(_boundary);
 
         foreach (var property in Data!.GetType().GetProperties())
         {

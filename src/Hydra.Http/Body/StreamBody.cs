@@ -11,7 +11,7 @@ public class StreamBody : IBody
 
     public Task<MediaTypeHeaderValue> GetContentType()
     {
-        return Task.FromResult(new MediaTypeHeaderValue(""));
+        return Task.FromResult(new MediaTypeHeaderValue("application/octet-stream"));
     }
 
     public Task<HttpContent> GetContent()

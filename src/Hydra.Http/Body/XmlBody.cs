@@ -18,8 +18,8 @@ public class XmlBody : IBody
     public async Task<HttpContent> GetContent()
     {
         XmlSerializer serializer = new(Data!.GetType());
-        await using StringWriter writer = new();
-        serializer.Serialize(writer, Data);
-        return new StringContent(writer.ToString());
+        await using MemoryStream stream = new();
+        serializer.Serialize(stream, Data);
+        return new ByteArrayContent(stream.ToArray());
     }
 }
