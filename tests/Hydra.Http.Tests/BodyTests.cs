@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -66,6 +67,19 @@ public class BodyTests
         Assert.Contains("filename=a.txt", parts[3]);
         Assert.EndsWith("\r\n\r\nhello\r\n", parts[3]);
         Assert.Equal("--\r\n", parts[4]);
+    }
+
+    [Fact]
+    public async Task FormDataBody_SendsNumbersInvariantlyAndANullFileAsAnEmptyPart()
+    {
+        CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        culture.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture = culture;
+        HttpContent content = await Build(new FormDataBody { Data = new { Price = 1.5, File = (IFormFileContent?)null } });
+        string body = await content.ReadAsStringAsync();
+
+        Assert.Contains("\r\n\r\n1.5\r\n", body);
+        Assert.Contains("filename=File", body);
     }
 
     [Fact]

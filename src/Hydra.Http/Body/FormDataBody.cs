@@ -1,3 +1,4 @@
+using Hydra.Http.Extents;
 using Hydra.Http.Interfaces;
 using System;
 using System.IO;
@@ -32,11 +33,11 @@ public class FormDataBody : IBody
             if (property.PropertyType == typeof(IFormFileContent))
             {
                 var formFile = property.GetValue(Data) as IFormFileContent;
-                multipartFormDataContent.Add(new StreamContent(formFile?.Stream ?? new MemoryStream()), property.Name, formFile!.FileName);
+                multipartFormDataContent.Add(new StreamContent(formFile?.Stream ?? new MemoryStream()), property.Name, formFile?.FileName ?? property.Name);
                 continue;
             }
 
-            multipartFormDataContent.Add(new StringContent(property.GetValue(Data)?.ToString() ?? ""), property.Name);
+            multipartFormDataContent.Add(new StringContent(property.GetValue(Data).GetStringValue()), property.Name);
 
         }
 
