@@ -1,4 +1,3 @@
-using Hydra.Http.HTTPContentReader;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;

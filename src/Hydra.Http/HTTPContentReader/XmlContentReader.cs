@@ -1,4 +1,3 @@
-using Hydra.Http.HTTPContentReader;
 using System.IO;
 using System.Net.Http;
 using System.Threading;
