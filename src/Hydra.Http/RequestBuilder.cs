@@ -93,8 +93,7 @@ public class RequestBuilder
 
     public RequestBuilder SetUrlParameters(object urlParameters, IFormatProvider? formatProvider = null)
     {
-        Dictionary<string, object?> unwrap = ObjectExtent.SerializeObjectToDictionary(urlParameters);
-        return SetUrlParameters(unwrap, formatProvider);
+        return SetUrlParameters(ObjectExtent.SerializeObjectToDictionary(urlParameters), formatProvider);
     }
 
     public RequestBuilder SetUrlParameters(Dictionary<string, object?> urlParameters, IFormatProvider? formatProvider = null)
@@ -123,8 +122,7 @@ public class RequestBuilder
 
     public RequestBuilder AddUrlParameters(object urlParameters, IFormatProvider? formatProvider = null)
     {
-        Dictionary<string, object?> unwrap = ObjectExtent.SerializeObjectToDictionary(urlParameters);
-        return AddUrlParameters(unwrap, formatProvider);
+        return AddUrlParameters(ObjectExtent.SerializeObjectToDictionary(urlParameters), formatProvider);
     }
 
     public RequestBuilder AddUrlParameters(Dictionary<string, object?> urlParameters, IFormatProvider? formatProvider = null)
@@ -154,8 +152,7 @@ public class RequestBuilder
 
     public RequestBuilder SetHeaders(object headers, IFormatProvider? formatProvider = null)
     {
-        Dictionary<string, object?> unwrap = ObjectExtent.SerializeObjectToDictionary(headers);
-        return SetHeaders(unwrap, formatProvider);
+        return SetHeaders(ObjectExtent.SerializeObjectToDictionary(headers), formatProvider);
     }
 
     public RequestBuilder SetHeaders(Dictionary<string, object?> headers, IFormatProvider? formatProvider = null)
@@ -183,8 +180,7 @@ public class RequestBuilder
 
     public RequestBuilder AddHeaders(object headers, IFormatProvider? formatProvider = null)
     {
-        Dictionary<string, object?> unwrap = ObjectExtent.SerializeObjectToDictionary(headers);
-        return AddHeaders(unwrap, formatProvider);
+        return AddHeaders(ObjectExtent.SerializeObjectToDictionary(headers), formatProvider);
     }
 
 

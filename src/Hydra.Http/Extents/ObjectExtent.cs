@@ -30,10 +30,9 @@ static class ObjectExtent
     
     public static string UrlEncodeObject(this object obj, IFormatProvider? formatProvider = null)
     {
-        Type type = obj.GetType();
         StringBuilder builder = new();
 
-        foreach (PropertyInfo p in type.GetProperties())
+        foreach (PropertyInfo p in obj.GetType().GetProperties())
         {
             if (builder.Length != 0)
                 builder.Append('&');
@@ -46,9 +45,8 @@ static class ObjectExtent
     public static Dictionary<string, object?> SerializeObjectToDictionary(object obj)
     {
         Dictionary<string, object?> dictionary = new();
-        var properties = obj.GetType().GetProperties();
 
-        foreach (var property in properties)
+        foreach (var property in obj.GetType().GetProperties())
         {
             dictionary[property.Name] = property.GetValue(obj);
         }

@@ -10,8 +10,7 @@ public class XmlContentReader<T> : IHttpContentReader<T> where T : class
 {
     public async Task<T?> ReadAsync(HttpContent content, CancellationToken cancellationToken = default)
     {
-        string stringContent = await content.ReadAsStringAsync(cancellationToken);
-        using (var reader = new StringReader(stringContent))
+        using (var reader = new StringReader(await content.ReadAsStringAsync(cancellationToken)))
         {
             return _serializer.Deserialize(reader) as T;
         }
